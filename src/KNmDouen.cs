@@ -67,10 +67,11 @@ namespace KNmDouenBD
         }
 
         /// <summary>
-        /// On a communication failure or timeout it reconnects and retries once. A second failure
-        /// is not caught and reaches the caller as the raw exception. A FaultException is caught
-        /// before CommunicationException because it derives from it; in the other order it would be
-        /// retried instead of reported.
+        /// On a communication failure it reconnects and retries once. On a timeout it reconnects but
+        /// reports the inactivity message instead of sending the delta again, because the server may
+        /// already have applied it. A second failure is not caught and reaches the caller as the raw
+        /// exception. A FaultException is caught before CommunicationException because it derives
+        /// from it; in the other order it would be retried instead of reported.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -95,14 +96,11 @@ namespace KNmDouenBD
                 if (response == null) return DBNull.Value;
                 else return response;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException timeProblem)
             {
                 InicializaServer();
 
-                object response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (response == null) return DBNull.Value;
-                else return response;
+                throw new System.Runtime.InteropServices.COMException(timeProblem.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -110,8 +108,7 @@ namespace KNmDouenBD
             }
         }
         /// <summary>
-        /// Reconnects and retries once on a communication failure or timeout, the same way
-        /// AS_ApplyUpdates does.
+        /// Reconnects and retries once on a communication failure or timeout.
         /// </summary>
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
@@ -332,10 +329,11 @@ namespace KNmDouenBD
         }
 
         /// <summary>
-        /// Opens a new channel with the given values. The channel this replaces is not closed here.
+        /// Opens a new channel with the given values and aborts the channel this replaces.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
+            if (com != null) ((IClientChannel)com).Abort();
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<IKNmDouenWCF> conex=new ServiceWrapper<IKNmDouenWCF>(valueA, valueB);
@@ -585,9 +583,10 @@ namespace KNmDouenBD
         }
 
         /// <summary>
-        /// Reconnects and retries once on a communication failure or timeout. The cast is repeated
-        /// inside the retry because the variables assigned in try are not definitely assigned in
-        /// the catch.
+        /// Reconnects and retries once on a communication failure. On a timeout it reconnects but
+        /// reports the inactivity message, because the server may already have run the statement.
+        /// The cast is repeated inside the retry because the variables assigned in try are not
+        /// definitely assigned in the catch.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -614,13 +613,10 @@ namespace KNmDouenBD
                 pDataOUT = pDataOUTA;
                 return response;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException timeProblem)
             {
                 InicializaServer();
-                pDataINA = (object[])pDataIN;
-                response = com.EjecutarSQL(pDataINA, out pDataOUTA, out pStError);
-                pDataOUT = pDataOUTA;
-                return response;
+                throw new System.Runtime.InteropServices.COMException(timeProblem.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

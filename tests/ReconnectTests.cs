@@ -1,5 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
+using KNmDouenBD.ServiceReference;
 using KNmDouenWCF;
 using Xunit;
 
@@ -24,9 +26,61 @@ namespace KNmDouenBD.Tests
                 session.Host.Close();
                 session.Host = AppServer.Open(session.Port);
 
+                // A timed out statement is reported, not repeated; the next one runs on the new channel.
                 object dataOut;
                 string error;
+                COMException timedOut = Assert.Throws<COMException>(() => session.Client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+                Assert.Contains("El tiempo de inactividad ha sido superado", timedOut.Message);
                 Assert.Equal(0, session.Client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            }
+        }
+
+        /// <summary>
+        /// Runs each update and statement, then drops the link before it answers.
+        /// </summary>
+        public class ServerThatDropsTheReply : AppServer, IKNmDouenWCF
+        {
+            public static int Runs;
+
+            public new object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+            {
+                Runs++;
+                object response = base.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                OperationContext.Current.Channel.Abort();
+                return response;
+            }
+
+            public new int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+            {
+                Runs++;
+                int response = base.EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+                OperationContext.Current.Channel.Abort();
+                return response;
+            }
+        }
+
+        [Fact]
+        public void AnUpdateOrStatementTheServerRanIsNotSentAgainAfterATimeout()
+        {
+            using (Session session = new Session())
+            {
+                session.Host.Close();
+                session.Host = new ServiceHost(typeof(ServerThatDropsTheReply), new Uri("net.tcp://localhost:" + session.Port + "/KNmDouenWCF"));
+                session.Host.AddServiceEndpoint(typeof(IKNmDouenWCF), new NetTcpBinding(SecurityMode.None), "");
+                session.Host.Open();
+                session.Client.Set_Appserver("localhost:" + session.Port, "KNmDouenWCF");
+                object dataOut;
+                string error;
+                session.Client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error);
+
+                int errorCount;
+                object ownerData = "";
+                ServerThatDropsTheReply.Runs = 0;
+                Assert.Throws<COMException>(() => session.Client.AS_ApplyUpdates("Once", "delta", 0, out errorCount, ref ownerData));
+                Assert.Equal(1, ServerThatDropsTheReply.Runs);
+
+                Assert.Throws<COMException>(() => session.Client.EjecutarSQL(new object[] { "insert" }, out dataOut, out error));
+                Assert.Equal(2, ServerThatDropsTheReply.Runs);
             }
         }
 
