@@ -122,7 +122,7 @@ namespace KNmDouenBD
             object[] Parametros;
             // Any value that is not already an array is wrapped. Example: a single int 5 is sent
             // as { 5 }.
-            if ((Params is Object[]) && !(Params is DBNull))
+            if (Params is object[])
             {
                 Parametros = (object[])Params;
             }
