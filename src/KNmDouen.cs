@@ -336,9 +336,7 @@ namespace KNmDouenBD
             if (com != null) ((IClientChannel)com).Abort();
             g_valueA = valueA;
             g_valueB = valueB;
-            ServiceWrapper<IKNmDouenWCF> conex=new ServiceWrapper<IKNmDouenWCF>(valueA, valueB);
- 
-            com =  conex.Channel;
+            com = new ServiceWrapper<IKNmDouenWCF>(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -379,11 +377,9 @@ namespace KNmDouenBD
                 // fails.
                 g_data_in = p_data_in;
 
-                object[] pDataIN = (object[])p_data_in;
-
                 object[] pDataOUT;
 
-                int response = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int response = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
 
                 p_data_out = pDataOUT;
                 return response;
@@ -508,9 +504,8 @@ namespace KNmDouenBD
         {
             try
             {
-                object[] pArrProgramaA= (object[])pArrPrograma;
                 object[] pDatosOUT;
-                com.BuscarPathProgramaArreglo(pArrProgramaA, pStParams, pStTipUsua, pStCodUsua, out pDatosOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDatosOUT);
                 pDataOUT = pDatosOUT;
             }
             catch (FaultException ex)
@@ -535,9 +530,7 @@ namespace KNmDouenBD
         {
             try
             {
-                object[] pDataINA = (object[])pDataIN;
-                int respuesta = com.GenerarRMT(pDataINA);
-                return respuesta;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -561,8 +554,7 @@ namespace KNmDouenBD
         {
             try
             {
-                object[] pDataINA = (object[])pDataIN;
-                com.AsignaEmpresa(pDataINA);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -585,19 +577,15 @@ namespace KNmDouenBD
         /// <summary>
         /// Reconnects and retries once on a communication failure. On a timeout it reconnects but
         /// reports the inactivity message, because the server may already have run the statement.
-        /// The cast is repeated inside the retry because the variables assigned in try are not
-        /// definitely assigned in the catch.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] pDataINA;
             object[] pDataOUTA;
             int response;
 
             try
             {
-                pDataINA = (object[])pDataIN;
-                response = com.EjecutarSQL(pDataINA, out pDataOUTA, out pStError);
+                response = com.EjecutarSQL((object[])pDataIN, out pDataOUTA, out pStError);
                 pDataOUT = pDataOUTA;
                 return response;
             }
@@ -608,8 +596,7 @@ namespace KNmDouenBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                pDataINA = (object[])pDataIN;
-                response = com.EjecutarSQL(pDataINA, out pDataOUTA, out pStError);
+                response = com.EjecutarSQL((object[])pDataIN, out pDataOUTA, out pStError);
                 pDataOUT = pDataOUTA;
                 return response;
             }
